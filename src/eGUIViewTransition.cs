@@ -1,0 +1,9 @@
+/// <summary>
+/// Style of transition between GUI views.
+/// </summary>
+public enum eGUIViewTransition
+{
+		No,
+		CrossFade,
+		BlackFade,
+}
