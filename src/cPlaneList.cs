@@ -51,11 +51,11 @@ public class cPlaneList
 								{
 										if(plane == cMainLogic.GetMasterPlane())
 										{
-												cMainLogic.SetMasterPlane(null);
+												cMainLogic.SetMasterPlane((cPlane)null);
 										}
 										
 										if(plane == cMainLogic.GetSelectedPlane())
-											cMainLogic.SetSelectedPlane(null);
+											cMainLogic.SetSelectedPlane((cPlane)null);
 											
 										cMainLogic.RemovePlaneToFollow(plane);
 										plane.Destroy();

@@ -15,7 +15,7 @@ public class cStaticMaps
 		// Indexed by the eProvider value, so every enum member needs a slot filled here.
 		mProviders = new cProvider[System.Enum.GetValues( typeof(eProvider) ).Length];
 		mProviders[(int)eProvider.GoogleMaps] 		= new cProvider_GoogleMaps(false);
-		mProviders[(int)eProvider.GoogleSatellite] 	= new cProvider_GoogleMaps(true);
+		mProviders[(int)eProvider.GoogleMapsKey] 	= new cProvider_GoogleMaps(true);
 		mProviders[(int)eProvider.VirtualEarth] 	= new cProvider_VirtualEarth();
 		mProviders[(int)eProvider.Nokia] 			= new cProvider_Nokia();
 		mProviders[(int)eProvider.ViaMichelin] 		= new cProvider_ViaMichelin();
@@ -46,7 +46,7 @@ public class cStaticMaps
 			tex = param2.mParam2.mTex;
 		}
 
-		if (error == cWebLoader.eError.NoError)
+		if (error == cWebLoader.eError.ERROR_NOT)
 		{
 			if (tex != null)
 				tex.LoadImage(data);

@@ -71,7 +71,7 @@ public class fwPlanePool {
 	
 	// private function add a object to the pool
 	private static GameObject PoolAddObject(){
-		GameObject go = fwToolsPlane.createDynamicPlane("PoolPlane_"+mPool.Count, Vector3.zero, new Vector2(1,1), new Rect(0,0,1,1), null, new Vector2(0.5f,0.5f), eBuildUp.Vertical, Shader.Find("Particles/Alpha Blended") );
+		GameObject go = cTools.createDynamicPlane("PoolPlane_"+mPool.Count, Vector3.zero, new Vector2(1,1), new Rect(0,0,1,1), null, new Vector2(0.5f,0.5f), eBuildUp.Vertical, Shader.Find("Particles/Alpha Blended") );
 		go.transform.parent = mPlaneRoot.transform;
 		go.active = false;	// disable search engine
 		go.name = "not_used";
