@@ -136,13 +136,11 @@ namespace UnityEngine
 
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
 
-		// Ends the loaded scene: the objects holding behaviours, cameras or colliders go, with time,
-		// input and the GUI state. Objects that the scripts' static fields hold (pool roots) stay.
+		// Ends the loaded scene: every object goes, with time, input and the GUI state.
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.sAll.ToList())
-				if (go && go.transform.parent == null && Holds(go.transform))
-					Object.Destroy(go);
+				Object.Destroy(go);
 			sBehaviours.Clear();
 			sCoroutines.Clear();
 			Exceptions.Clear();
@@ -157,13 +155,6 @@ namespace UnityEngine
 			GUI.ResetState();
 			SetScreenSize(1024, 768);
 			SetPlatform(RuntimePlatform.LinuxPlayer);
-		}
-
-		static bool Holds(Transform t)
-		{
-			if (t.gameObject.mComponents.Any(c => c is MonoBehaviour || c is Camera || c is Collider))
-				return true;
-			return t.mChildren.Any(Holds);
 		}
 	}
 }

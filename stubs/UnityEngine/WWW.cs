@@ -1,7 +1,9 @@
-// Plain Unity engine stand-in: WWW, a real HTTP GET (through HttpClient, so the http_proxy
-// setting applies) or a file:// read, done in the background.
+// Plain Unity engine stand-in: WWW, a real HTTP GET (through HttpClient and the http_proxy
+// setting as it is when the WWW is made) or a file:// read, done in the background.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -10,7 +12,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient sClient = new HttpClient();
+		static readonly Dictionary<string, HttpClient> sClients = new Dictionary<string, HttpClient>();
 		readonly Task mTask;
 		byte[] mBytes = new byte[0];
 		string mError;
@@ -20,6 +22,9 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? string.Empty;
+			if (!sClients.TryGetValue(proxy, out HttpClient client))
+				sClients[proxy] = client = new HttpClient(new HttpClientHandler { Proxy = proxy == string.Empty ? null : new WebProxy(proxy), UseProxy = proxy != string.Empty });
 			mTask = Task.Run(async () =>
 			{
 				try
@@ -28,7 +33,7 @@ namespace UnityEngine
 						mBytes = File.ReadAllBytes(new Uri(url).LocalPath);
 					else
 					{
-						using (HttpResponseMessage r = await sClient.GetAsync(url))
+						using (HttpResponseMessage r = await client.GetAsync(url))
 						{
 							if (!r.IsSuccessStatusCode)
 								mError = (int)r.StatusCode + " " + r.ReasonPhrase;

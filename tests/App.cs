@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts and drives the app as the Player does, with frames run back to back.
+static class App
+{
+	public static string DataPath;
+
+	// A fresh start over a new persistent folder, or a restart over the given one. The scripts'
+	// statics are set back as a new process would have them.
+	public static void Start(string dataPath = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	{
+		Engine.Reset();
+		foreach (Type t in typeof(cMain).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null)
+			{
+				DynamicMethod rerun = new DynamicMethod("rerun", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				((Action)rerun.CreateDelegate(typeof(Action)))();
+			}
+		}
+		Engine.SetPlatform(platform);
+		DataPath = dataPath ?? Directory.CreateTempSubdirectory("app").FullName;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+		Player.RealTime = false;
+		Player.LoadScene();
+		Player.Frame();
+	}
+
+	// Player commands; what they print.
+	public static string Run(params string[] commands)
+	{
+		StringWriter output = new StringWriter();
+		foreach (string command in commands)
+			Player.Execute(command, output);
+		return output.ToString();
+	}
+
+	public static string Screen { get { return string.Join("\n", Engine.LastGui); } }
+
+	// Frames until the condition holds, giving the downloads time.
+	public static bool Until(Func<bool> condition, double seconds = 10)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds)
+				return false;
+			Player.Frame();
+			Thread.Sleep(2);
+		}
+		return true;
+	}
+}
+
+// The servers' stand-in, started as its README says, on a free port.
+class Server : IDisposable
+{
+	public readonly int Port;
+	public readonly string Feed = Path.Combine(Directory.CreateTempSubdirectory("feed").FullName, "feed.xml");
+	readonly Process mProcess;
+	readonly StringWriter mRequests = new StringWriter();
+
+	public Server()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		mProcess = Process.Start(new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "WebServer.dll"), Port.ToString(), Feed }) { RedirectStandardOutput = true });
+		mProcess.OutputDataReceived += (s, e) => { lock (mRequests) mRequests.WriteLine(e.Data); };
+		mProcess.BeginOutputReadLine();
+		Assert.True(App.Until(() => Requests.Contains("listening"), 20));
+	}
+
+	public string Url { get { return "http://127.0.0.1:" + Port; } }
+	public string Requests { get { lock (mRequests) return mRequests.ToString(); } }
+
+	public void Dispose()
+	{
+		mProcess.Kill();
+		mProcess.WaitForExit();
+	}
+}
