@@ -227,8 +227,8 @@ public class cPlane
 			      {
 			      			Vector3	v1 = cMapsLogic.GetScenePosition(lat1, lon1);
 			      			Vector3	v2 = cMapsLogic.GetScenePosition(lat2, lon2);
-			      			v1.z = 0;
-			      			v2.z = 0;
+			      			v1.y = 0;
+			      			v2.y = 0;
 			      			
 			      			double 	dist = Vector3.Distance(v1, v2) * cMapsLogic.MeterPerUnitWorld(lat1);
 							
