@@ -101,10 +101,7 @@ public class cFlightgearData
     {
         string fullFilePath = Application.persistentDataPath + "/"+ "TestStreamDesc.xml";
        
-        TextAsset ta = (TextAsset)Resources.Load(fullFilePath, typeof(TextAsset));
-        string text = ta.text;
-       
-        GameObject.Destroy(ta);
+        string text = File.ReadAllText(fullFilePath);
 
         return DeSerializeXmlDesc(text);
     }
