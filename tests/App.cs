@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -21,8 +22,11 @@ static class App
 	// statics are set back as a new process would have them.
 	public static void Start(string dataPath = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
+		Type[] types = typeof(cMain).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).ToArray();
+		foreach (Type t in types)
+			RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 		Engine.Reset();
-		foreach (Type t in typeof(cMain).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+		foreach (Type t in types)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
 				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
