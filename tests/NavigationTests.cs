@@ -120,8 +120,7 @@ public class NavigationTests : IDisposable
 	}
 
 	// While the mouse is held a drag moves the view (two steps of 50 pixels: 45 units), which snaps
-	// back on release; the airport
-	// button does nothing while centred.
+	// back on release; the airport button does nothing while centred.
 	[Fact]
 	public void CentringWaitsForTheReleaseAndLocksTheAirportButton()
 	{
