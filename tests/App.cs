@@ -40,6 +40,9 @@ static class App
 			}
 		}
 		Engine.SetPlatform(platform);
+		// The app's outside addresses reach no further than this machine.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
 		DataPath = dataPath ?? Directory.CreateTempSubdirectory("app").FullName;
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
 		Player.RealTime = false;

@@ -1,5 +1,6 @@
 // Plain Unity engine stand-in: WWW, a real HTTP GET (through HttpClient and the http_proxy
-// setting as it is when the WWW is made) or a file:// read, done in the background.
+// setting as it is when the WWW is made; local addresses go direct) or a file:// read, done in
+// the background.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +25,7 @@ namespace UnityEngine
 			this.url = url;
 			string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? string.Empty;
 			if (!sClients.TryGetValue(proxy, out HttpClient client))
-				sClients[proxy] = client = new HttpClient(new HttpClientHandler { Proxy = proxy == string.Empty ? null : new WebProxy(proxy), UseProxy = proxy != string.Empty });
+				sClients[proxy] = client = new HttpClient(new HttpClientHandler { Proxy = proxy == string.Empty ? null : new WebProxy(proxy, true), UseProxy = proxy != string.Empty });
 			mTask = Task.Run(async () =>
 			{
 				try
