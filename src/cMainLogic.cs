@@ -569,10 +569,10 @@ public static void SetUserPositionOnAirport(string airport, bool resetAltitude)
 				foreach(cFollowedPlane sp in mFollowedPlaneList)
 				{
 					if(sp.GetPlane() !=null)
-						sp.GetPlane().DrawGUIViewInfo();
+						sp.GetPlane().DrawGUIMinimalViewInfo();
 				}
 				if(GetMasterPlane()!=null)
-					GetMasterPlane().DrawGUIViewInfo();
+					GetMasterPlane().DrawGUIMinimalViewInfo();
 			}
 
 	        // These shared styles are modified by the settings and context menus, so their
