@@ -93,6 +93,8 @@ class Server : IDisposable
 		mProcess = Process.Start(new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "WebServer.dll"), Port.ToString(), Feed }) { RedirectStandardOutput = true });
 		mProcess.OutputDataReceived += (s, e) => { lock (mRequests) mRequests.WriteLine(e.Data); };
 		mProcess.BeginOutputReadLine();
+		// A test that fails before its Dispose leaves no server behind.
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => mProcess.Kill();
 		Assert.True(App.Until(() => Requests.Contains("listening"), 20));
 	}
 

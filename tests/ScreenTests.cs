@@ -214,7 +214,7 @@ public class ScreenTests : IDisposable
 		Click(Panel);
 		foreach (string s in new[] { "\"Goose\"", "\"KSFO\"", "\"" + mServer.Url + "\"", "bt_provider_GoogleMapsKey_on", "\"KEY1\" RGBA(1", "unit_meters" })
 			Assert.Contains(s, App.Screen);
-		Assert.True(App.Until(() => mServer.Requests.Contains(mServer.Url + "/fg_server_xml.cgi")));
+		Assert.True(App.Until(() => mServer.Requests.Contains("GET /fg_server_xml.cgi")));
 	}
 
 	// Job 12 rests on: the airport stays the default in the free edition, an unknown one is red and not saved;
