@@ -139,8 +139,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return Values().TryGetValue(key, out string v) ? v : string.Empty; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
 		public static int GetInt(string key) { return int.TryParse(GetString(key), out int v) ? v : 0; }
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-		public static void DeleteAll() { Values().Clear(); File.WriteAllText(sFile, string.Empty); }
 	}
 
 	public static class Debug

@@ -19,9 +19,6 @@ namespace UnityEngine
 		public float yMin => _y;
 		public float xMax => _x + _width;
 		public float yMax => _y + _height;
-		public Vector2 center => new Vector2(_x + _width * 0.5f, _y + _height * 0.5f);
-		public Vector2 position { get => new Vector2(_x, _y); set { _x = value.x; _y = value.y; } }
-		public Vector2 size { get => new Vector2(_width, _height); set { _width = value.x; _height = value.y; } }
 
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 		public bool Contains(Vector3 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
@@ -39,12 +36,6 @@ namespace UnityEngine
 		public Vector3 extents => size * 0.5f;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
 	}
 
 	public struct Ray
@@ -64,12 +55,6 @@ namespace UnityEngine
 	{
 		private Vector3 _normal;
 
-		public Plane(Vector3 inNormal, Vector3 inPoint)
-		{
-			_normal = inNormal.normalized;
-			distance = -Vector3.Dot(_normal, inPoint);
-		}
-
 		public Plane(Vector3 inNormal, float d)
 		{
 			_normal = inNormal.normalized;
@@ -80,16 +65,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(_normal, p) + distance;
-		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
-
-		// True when the ray meets the plane in front of its origin; enter is the distance along the ray.
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float along = Vector3.Dot(ray.direction, _normal);
-			if (Mathf.Approximately(along, 0f)) { enter = 0f; return false; }
-			enter = -GetDistanceToPoint(ray.origin) / along;
-			return enter > 0f;
-		}
 	}
 
 	public struct RaycastHit

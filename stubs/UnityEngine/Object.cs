@@ -56,9 +56,7 @@ namespace UnityEngine
 			return sAll.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
-		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy { get { return mActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public void SetActive(bool value) { mActive = value; }
 		public bool active { get { return activeInHierarchy; } set { mActive = value; } }
 
 		void Attach(Component c)

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Quaternion : IEquatable<Quaternion>
+	public struct Quaternion
 	{
 		public float x, y, z, w;
 
@@ -29,14 +29,6 @@ namespace UnityEngine
 		public static Quaternion EulerRotation(float x, float y, float z) => EulerAngles(x, y, z);
 		public static Quaternion EulerRotation(Vector3 e) => EulerAngles(e.x, e.y, e.z);
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			Vector3 n = axis.normalized;
-			if (n.sqrMagnitude == 0f) return identity;
-			float h = angle * MathF.PI / 360f, s = MathF.Sin(h);
-			return new Quaternion(n.x * s, n.y * s, n.z * s, MathF.Cos(h));
-		}
-
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);
@@ -52,17 +44,6 @@ namespace UnityEngine
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			float u = 1f - t;
 			return Normalized(new Quaternion(a.x * u + b.x * t, a.y * u + b.y * t, a.z * u + b.z * t, a.w * u + b.w * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = t < 0f ? 0f : (t > 1f ? 1f : t);
-			float cos = Dot(a, b);
-			if (cos < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); cos = -cos; }
-			if (cos > 0.9995f) return Lerp(a, b, t);
-			float theta = MathF.Acos(cos), sin = MathF.Sin(theta);
-			float wa = MathF.Sin((1f - t) * theta) / sin, wb = MathF.Sin(t * theta) / sin;
-			return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
 		private static Quaternion Normalized(Quaternion q)
@@ -88,48 +69,6 @@ namespace UnityEngine
 				v.x + q.w * tx + (q.y * tz - q.z * ty),
 				v.y + q.w * ty + (q.z * tx - q.x * tz),
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
-		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-		public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
-		public override bool Equals(object obj) => obj is Quaternion q && Equals(q);
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-
-		// Angles in degrees (0..360) such that Euler(eulerAngles) gives this rotation back.
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				// Rotation matrix elements of R = Ry * Rx * Rz.
-				float m02 = 2f * (x * z + y * w), m22 = 1f - 2f * (x * x + y * y);
-				float m10 = 2f * (x * y + z * w), m11 = 1f - 2f * (x * x + z * z);
-				float m12 = 2f * (y * z - x * w);
-				float m00 = 1f - 2f * (y * y + z * z), m20 = 2f * (x * z - y * w);
-				float ca = MathF.Sqrt(m10 * m10 + m11 * m11);
-				float ax = MathF.Atan2(-m12, ca), ay, az;
-				if (ca > 1e-4f)
-				{
-					ay = MathF.Atan2(m02, m22);
-					az = MathF.Atan2(m10, m11);
-				}
-				else
-				{
-					// Gimbal lock (x = +-90): fold the whole y/z freedom into y.
-					ay = MathF.Atan2(-m20, m00);
-					az = 0f;
-				}
-				return new Vector3(Wrap(ax * Mathf.Rad2Deg), Wrap(ay * Mathf.Rad2Deg), Wrap(az * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		private static float Wrap(float a)
-		{
-			a %= 360f;
-			if (a < 0f) a += 360f;
-			return a >= 360f ? a - 360f : a;
 		}
 
 		public override string ToString() =>

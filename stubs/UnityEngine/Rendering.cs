@@ -154,7 +154,6 @@ namespace UnityEngine
 			get { if (mMaterial == null) mMaterial = new Material(Shader.Find("Diffuse")); return mMaterial; }
 			set { mMaterial = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -231,11 +230,8 @@ namespace UnityEngine
 		public Material(string source) : this(Shader.Find(source.Split('"').Length > 1 ? source.Split('"')[1] : source)) { }
 
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string prop, Color c) { mColors[prop] = c; }
-		public Color GetColor(string prop) { return mColors.TryGetValue(prop, out Color c) ? c : Color.white; }
 		public void SetFloat(string prop, float f) { mFloats[prop] = f; }
-		public float GetFloat(string prop) { return mFloats.TryGetValue(prop, out float f) ? f : 0; }
 		public void SetTexture(string prop, Texture t) { mTextures[prop] = t; }
 		public Texture GetTexture(string prop) { return mTextures.TryGetValue(prop, out Texture t) ? t : null; }
 		public bool SetPass(int pass) { return true; }

@@ -32,9 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return mChildren.Count; } }
-		public Transform GetChild(int i) { return mChildren[i]; }
-
 		public Vector3 lossyScale
 		{
 			get
@@ -58,14 +55,7 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles
 		{
-			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
 		}
 
 		public Matrix4x4 localToWorldMatrix
@@ -79,13 +69,7 @@ namespace UnityEngine
 
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
-		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		// Moves along the object's own axes.
 		public void Translate(Vector3 v) { position += rotation * v; }
