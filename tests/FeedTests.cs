@@ -85,7 +85,7 @@ public class FeedTests
 	}
 
 	[Fact]
-	public void TilesLoadOneAtATimeIntoBothCachesAndComeFromDiskAfterARestart()
+	public void TilesLoadIntoBothCachesWithTheBarAndComeFromDiskAfterARestart()
 	{
 		using (Server server = new Server())
 			WithProxy(server.Url, () =>
