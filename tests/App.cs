@@ -99,6 +99,17 @@ class Server : IDisposable
 	}
 
 	public string Url { get { return "http://127.0.0.1:" + Port; } }
+
+	// The feed file: these markers in the server's XML shape.
+	public void Write(params string[] markers)
+	{
+		File.WriteAllText(Feed, "<?xml version=\"1.0\"?>\n<fg_server pilot_cnt=\"" + markers.Length + "\">" + string.Concat(markers) + "</fg_server>");
+	}
+
+	public static string Marker(string callsign, string lat, string lng, string more = "model=\"c172p\"")
+	{
+		return "<marker callsign=\"" + callsign + "\" lat=\"" + lat + "\" lng=\"" + lng + "\" " + more + "/>";
+	}
 	public string Requests { get { lock (mRequests) return mRequests.ToString(); } }
 
 	public void Dispose()

@@ -8,15 +8,7 @@ using Xunit;
 // Jobs 2 to 4: the traffic feed, the map tiles and the cache limit, with the servers' stand-in.
 public class FeedTests
 {
-	static string Marker(string callsign, string lat, string lng = "-122.38")
-	{
-		return "<marker callsign=\"" + callsign + "\" model=\"c172p\" lat=\"" + lat + "\" lng=\"" + lng + "\" alt=\"1000\" heading=\"0\"/>";
-	}
-
-	static void WriteFeed(Server server, params string[] markers)
-	{
-		File.WriteAllText(server.Feed, "<?xml version=\"1.0\"?>\n<fg_server pilot_cnt=\"" + markers.Length + "\">" + string.Concat(markers) + "</fg_server>");
-	}
+	static string Marker(string callsign, string lat) { return Server.Marker(callsign, lat, "-122.38"); }
 
 	// Tile requests go to the stand-in through http_proxy, as the README runs it.
 	static void WithProxy(string proxy, Action test)
@@ -33,7 +25,7 @@ public class FeedTests
 	{
 		using (Server server = new Server())
 		{
-			WriteFeed(server, Marker("Maverick", "37.62"), Marker("Iceman", "37.60"));
+			server.Write(Marker("Maverick", "37.62"), Marker("Iceman", "37.60"));
 			App.Start();
 			cMainLogic.mMapServer = server.Url;
 			Assert.True(App.Until(() => cPlaneList.GetPlaneByPilot("Iceman") != null));
@@ -45,7 +37,7 @@ public class FeedTests
 			// A poll that sees the master fly due north gives its speed.
 			int polls = Polls(server);
 			Assert.True(App.Until(() => Polls(server) > polls + 1));
-			WriteFeed(server, Marker("Maverick", "37.63"), Marker("Goose", "37.61"));
+			server.Write(Marker("Maverick", "37.63"), Marker("Goose", "37.61"));
 			Assert.True(App.Until(() => cPlaneList.GetPlaneByPilot("Goose") != null && cPlaneList.GetPlaneByPilot("Iceman") == null));
 			Assert.Equal("37.63", master.GetLat());
 			Assert.True(master.mSpeed > 0);

@@ -314,13 +314,12 @@ public class LibraryTests
 	{
 		App.Start();
 		using Server server = new Server();
-		Func<string, string> feed = lat => "<?xml version=\"1.0\"?><fg_server pilot_cnt=\"1\"><marker callsign=\"Maverick\" model=\"c172p\" lat=\"" + lat + "\" lng=\"-122.38\" alt=\"1200\" heading=\"90\"/></fg_server>";
-		File.WriteAllText(server.Feed, feed("37.62"));
+		server.Write(Server.Marker("Maverick", "37.62", "-122.38"));
 		PlayerPrefs.SetString("MapServer", server.Url);
 		App.Start(App.DataPath);
 		Assert.True(App.Until(() => cPlaneList.GetPlaneByPilot("Maverick") != null));
 		cPlane plane = cPlaneList.GetPlaneByPilot("Maverick");
-		File.WriteAllText(server.Feed, feed("37.621"));
+		server.Write(Server.Marker("Maverick", "37.621", "-122.38"));
 		Assert.True(App.Until(() => plane.mPlaneDesc.lat == "37.621"));
 		Assert.True(Math.Abs(plane.mCurrentLat - 37.621) > 0.0005);
 		cPlaneList.PlaceAllPlanesDirectly();

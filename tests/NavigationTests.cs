@@ -23,8 +23,7 @@ public class NavigationTests : IDisposable
 	// Planes as "callsign lat lng".
 	static void Feed(Server s, params string[] planes)
 	{
-		File.WriteAllText(s.Feed, "<fg_server>" + string.Concat(planes.Select(p => p.Split(' ')).Select(p =>
-			"<marker callsign=\"" + p[0] + "\" model=\"c172p\" lat=\"" + p[1] + "\" lng=\"" + p[2] + "\"/>")) + "</fg_server>");
+		s.Write(planes.Select(p => p.Split(' ')).Select(p => Server.Marker(p[0], p[1], p[2])).ToArray());
 	}
 
 	// The app over a feed whose master pilot's plane is by KSFO.

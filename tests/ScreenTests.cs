@@ -32,7 +32,7 @@ public class ScreenTests : IDisposable
 	// Writes the feed with these pilots and waits until they are all on the map and the view has settled.
 	void Feed(params string[] pilots)
 	{
-		File.WriteAllText(mServer.Feed, "<fg_server pilot_cnt=\"" + pilots.Length + "\">" + string.Concat(pilots.Select(Marker)) + "</fg_server>");
+		mServer.Write(pilots.Select(Marker).ToArray());
 		Assert.True(App.Until(() => new[] { "Maverick", "Goose", "Iceman" }.All(p => (Plane(p) != null) == pilots.Contains(p)) && cMainLogic.mAppCam.transform.position == cMainLogic.mCam.transform.position));
 	}
 
