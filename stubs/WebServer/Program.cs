@@ -2,7 +2,6 @@
 // a tiny HTTP/1.1 server (also proxy-form requests) that serves a feed file and a blank PNG for everything else.
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -11,7 +10,8 @@ using System.Threading.Tasks;
 static class Program
 {
 	static string feedFile;
-	static byte[] png = MakePng(256, 256);
+	// The blank tile: the texture placeholder the app ships, copied beside this program.
+	static byte[] png = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "tile.png"));
 
 	static int Main(string[] args)
 	{
@@ -91,43 +91,5 @@ static class Program
 		int b;
 		while ((b = stream.ReadByte()) >= 0 && b != '\n') if (b != '\r') line.Append((char)b);
 		return b < 0 && line.Length == 0 ? null : line.ToString();
-	}
-
-	static byte[] MakePng(int width, int height)
-	{
-		byte[] raw = new byte[height * (width * 3 + 1)];
-		for (int i = 0; i < raw.Length; i++) raw[i] = (byte)(i % (width * 3 + 1) == 0 ? 0 : 255);
-		MemoryStream zipped = new MemoryStream();
-		using (ZLibStream z = new ZLibStream(zipped, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
-		MemoryStream output = new MemoryStream();
-		output.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-		byte[] ihdr = new byte[13];
-		WriteUInt(ihdr, 0, (uint)width); WriteUInt(ihdr, 4, (uint)height);
-		ihdr[8] = 8; ihdr[9] = 2; // 8 bits per sample, RGB
-		Chunk(output, "IHDR", ihdr);
-		Chunk(output, "IDAT", zipped.ToArray());
-		Chunk(output, "IEND", new byte[0]);
-		return output.ToArray();
-	}
-
-	static void Chunk(Stream output, string type, byte[] data)
-	{
-		byte[] chunk = new byte[data.Length + 12];
-		WriteUInt(chunk, 0, (uint)data.Length);
-		Encoding.ASCII.GetBytes(type).CopyTo(chunk, 4);
-		data.CopyTo(chunk, 8);
-		uint crc = 0xFFFFFFFF;
-		for (int i = 4; i < data.Length + 8; i++)
-		{
-			crc ^= chunk[i];
-			for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-		}
-		WriteUInt(chunk, data.Length + 8, ~crc);
-		output.Write(chunk, 0, chunk.Length);
-	}
-
-	static void WriteUInt(byte[] buffer, int offset, uint value)
-	{
-		buffer[offset] = (byte)(value >> 24); buffer[offset + 1] = (byte)(value >> 16); buffer[offset + 2] = (byte)(value >> 8); buffer[offset + 3] = (byte)value;
 	}
 }
