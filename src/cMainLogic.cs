@@ -437,8 +437,9 @@ public static void SetUserPositionOnAirport(string airport, bool resetAltitude)
 
 
         // PlayerPrefs.GetString returns an empty string for a missing key. An empty string
-        // therefore means "never saved", and each value falls back to its default.
-        if (mAirport == string.Empty)
+        // therefore means "never saved", and each value falls back to its default; an unknown
+        // airport does too.
+        if (!AirportExist(mAirport))
 			mAirport = Settings.DefaultAirport;
 		if(mMasterPilot== string.Empty)
 			mMasterPilot = "Maverick";

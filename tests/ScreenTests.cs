@@ -70,6 +70,7 @@ public class ScreenTests : IDisposable
 		ClickPlane("Goose");
 		Assert.Contains("Label [292,120,270,50] \"Goose\"", App.Screen);
 		Assert.Contains("Label [292,120,270,50] \"f16\"", App.Screen);
+		Assert.Contains("DrawTexture [570,105,160,120] \"f16\"", App.Screen);
 		Click(SetAsMaster);
 		Assert.Same(Plane("Goose"), cMainLogic.GetMasterPlane());
 		Assert.Equal("Cible", Plane("Goose").mStatePlane.renderer.material.mainTexture.name);
@@ -181,7 +182,8 @@ public class ScreenTests : IDisposable
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// Job 12: the panel opens, its fields and buttons change the settings, closing saves, and a restart restores them.
+	// Job 12: the panel opens, its fields and buttons change the settings, closing saves, and a restart restores
+	// them; an unknown airport left in the field starts over the default.
 	[Fact]
 	public void SettingsPanelEditsAreSavedOnCloseAndRestoredAfterRestart()
 	{
@@ -206,11 +208,15 @@ public class ScreenTests : IDisposable
 		Click("640 137");
 		App.Run("type \\b\\b\\b\\b\\b\\b\\b\\bGoose");
 		Assert.NotEqual("Goose", PlayerPrefs.GetString("MasterPilot"));
+		Click("640 177");
+		App.Run("type \\b\\b\\b\\bZZZZ");
 		Click(Panel);
 		Assert.DoesNotContain("\"settings\"", App.Screen);
 		Assert.Equal("Goose", PlayerPrefs.GetString("MasterPilot"));
+		Assert.Equal("ZZZZ", PlayerPrefs.GetString("Airport"));
 
 		App.Start(App.DataPath);
+		Assert.True(cMapsLogic.GetScenePosition(37.6188, -122.375).magnitude < 1);
 		Click(Panel);
 		foreach (string s in new[] { "\"Goose\"", "\"KSFO\"", "\"" + mServer.Url + "\"", "bt_provider_GoogleMapsKey_on", "\"KEY1\" RGBA(1", "unit_meters" })
 			Assert.Contains(s, App.Screen);
