@@ -108,17 +108,16 @@ public class cDrawLine : MonoBehaviour
 		float angle = 0;
 		Vector3 oldPos = Vector3.zero;
 		Vector3 newPos = Vector3.zero;
-		// The first segment starts at angle -inc. The circle lies in the local XY plane, and
-		// center.z is also added as a point offset on top of the position.
+		// The first segment starts at angle -inc. The circle lies in the local XY plane.
 		float x = Mathf.Cos(-inc) * rayon;
 		float y = Mathf.Sin(-inc) * rayon;
-		oldPos = new Vector3(x,y,center.z);
+		oldPos = new Vector3(x,y,0);
 		
 		for (int n=0;n<segments;n++)
 		{
 			x = Mathf.Cos(angle) * rayon;
 			y = Mathf.Sin(angle) * rayon;
-			newPos = new Vector3(x , y , center.z);
+			newPos = new Vector3(x , y , 0);
 			
 			item.AddPoint(oldPos);
 			item.AddPoint(newPos);

@@ -182,7 +182,7 @@ public class cTextureCacheMemory
 	{
 		if ( mLastUsedTable.Count > 0 )
 		{
-			ElemForLists elem = mLastUsedTable[ 0 ] as ElemForLists;
+			ElemForLists elem = mLastUsedTable[ mLastUsedTable.Count-1 ] as ElemForLists;
 			RemoveElem( elem );
 		}
 	}
@@ -190,13 +190,13 @@ public class cTextureCacheMemory
 	{
 		if ( mLastUsedTable.Count > 0 )
 		{
-			ElemForLists elem = mLastUsedTable[ mLastUsedTable.Count-1 ] as ElemForLists;
+			ElemForLists elem = mLastUsedTable[ 0 ] as ElemForLists;
 			RemoveElem( elem );
 		}
 	}
 	
 	/// <summary>
-	/// With 10 entries and limitMaxToKeep 6, entries are removed from the end of the table until 6
+	/// With 10 entries and limitMaxToKeep 6, entries are removed from the front of the table until 6
 	/// remain. Locked entries are skipped, so more than 6 may stay.
 	/// </summary>
 	static public void RemoveLeastUsed( int limitMaxToKeep )
@@ -208,9 +208,8 @@ public class cTextureCacheMemory
 		}
 		Debug.Log("Want remove " + ( mLastUsedTable.Count - limitMaxToKeep ) + "    Count="+mLastUsedTable.Count);
 		int countRemoved=0;
-		for ( int i = mLastUsedTable.Count-1 ; i >= 0 ; i-- )
+		foreach ( ElemForLists elem in mLastUsedTable.ToArray() )
 		{
-			ElemForLists elem = mLastUsedTable[ i ] as ElemForLists;
 			// The count is rechecked for every entry, so removal stops once the limit is reached
 			// even though the loop runs on.
 			if ( mLastUsedTable.Count > limitMaxToKeep  )
@@ -259,7 +258,7 @@ public class cTextureCacheMemory
 	
 	static public bool Contains( string str )
 	{
-		return false;
+		return mHashtable.ContainsKey( str );
 	}
 	
 	static public ElemForLists GetElem( string key , int frameCounter )

@@ -128,12 +128,12 @@ public class fwDrawLine : MonoBehaviour
 		// Starts one step behind angle 0, so the first pair closes the circle.
 		float x = Mathf.Cos(-pas)*rayon;
 		float y = Mathf.Sin(-pas)*rayon;
-		posOld = new Vector3(x, y, center.z);
+		posOld = new Vector3(x, y, 0);
 		for(int i = 0; i < segments; i++)
 		{
 			x = Mathf.Cos(angle)*rayon;
 			y = Mathf.Sin(angle)*rayon;
-			pos = new Vector3(x, y, center.z);
+			pos = new Vector3(x, y, 0);
 			
 			obj.AddPoint(posOld);
 			obj.AddPoint(pos);

@@ -115,7 +115,7 @@ public class fwFondu
 	#region draw
 	/// <summary>
 	/// val maps elapsed time to the range 0 to pi/2 over mDuration, so sin eases the alpha.
-	/// BlackFade switches at val 0.5, about a third of the duration, not at the midpoint.
+	/// BlackFade switches at val pi/4, the midpoint: black at half the duration, clear at the end.
 	/// </summary>
 	public static void DrawGUI()
 	{
@@ -139,13 +139,13 @@ public class fwFondu
 			break;
 			
 		case eType.BlackFade:
-			if(val < 0.5f)
+			if(val < Mathf.PI * 0.25f)
 			{
 				mColor = new Color(0, 0, 0, Mathf.Sin(val * 2));
 			}
 			else
 			{
-				mColor = new Color(0, 0, 0, 1.0f - Mathf.Sin((val - 0.5f) * 2));
+				mColor = new Color(0, 0, 0, 1.0f - Mathf.Sin((val - Mathf.PI * 0.25f) * 2));
 			}
 			GUI.color = mColor;
 			break;

@@ -29,9 +29,7 @@ public class fwTextureCacheMemory {
 	}
 
 	public static bool Contains( string str ){
-		// Always reports false whatever is cached; GetTexture returning null is the test that
-		// works.
-		return false;
+		return mHashtable.ContainsKey( str );
 	}
 	
 	public static Texture2D GetTexture( string str ){

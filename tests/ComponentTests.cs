@@ -109,7 +109,7 @@ public class ComponentTests
 	}
 
 	// Job 17: a sound made on an object, played with a fade-in, faded to a level, stopped with a
-	// fade-out; 3D sounds from a pool that grows to 100 and reuses stopped sources.
+	// fade-out; 3D sounds from a pool that grows to 100 and reuses sources whose clip has ended.
 	[Fact]
 	public void AudioFadesSoundsAndPoolsThreeDSounds()
 	{
@@ -145,14 +145,21 @@ public class ComponentTests
 		fwAudio.PlaySound("absent", false);
 		Assert.Null(fwAudio.GetObject("absent"));
 
+		// A clip of half a second: 8000 bytes of data at 16000 bytes a second.
+		byte[] wav = new byte[44 + 8000];
+		BitConverter.GetBytes(16000).CopyTo(wav, 28);
+		BitConverter.GetBytes(8000).CopyTo(wav, 40);
+		Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "Resources/Sounds"));
+		File.WriteAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources/Sounds/boom.wav"), wav);
 		for (int i = 0; i < 101; i++)
 			fwAudio.Play3DSound("Sounds/boom", new Vector3(i, 0, 0), 0.7f, 1);
 		Assert.NotNull(GameObject.Find("PoolObject_99"));
 		Assert.Null(GameObject.Find("PoolObject_100"));
-		AudioSource pooled = GameObject.Find("PoolObject_7").GetComponent<AudioSource>();
+		AudioSource pooled = GameObject.Find("PoolObject_0").GetComponent<AudioSource>();
 		Assert.True(pooled.isPlaying && pooled.volume == 0.7f);
 		Assert.Equal("Root_Audio", pooled.transform.parent.name);
-		pooled.Stop();
+		App.Run("wait 0.6");
+		Assert.False(pooled.isPlaying);
 		fwAudio.Play3DSound("Sounds/boom", new Vector3(0, 5, 0), 0.3f, 1);
 		Assert.True(pooled.isPlaying && pooled.volume == 0.3f && pooled.transform.position == new Vector3(0, 5, 0));
 		Assert.Empty(Engine.Exceptions);
@@ -219,7 +226,7 @@ public class ComponentTests
 	}
 
 	// Job 20: the overlay held clear before a fade-out, turning black and staying so; a fade-in
-	// clearing it; a black fade rising then falling.
+	// clearing it; a black fade black at half its duration and clear at its end.
 	[Fact]
 	public void FonduFadesOverTime()
 	{
@@ -242,14 +249,14 @@ public class ComponentTests
 		App.Run("frames 20");
 		Assert.True(Alpha() < 0.01f);
 		fwFondu.StartBlackFade(0, 1);
-		App.Run("frames 8");
-		Assert.True(Alpha() > 0.5f);
-		App.Run("frames 25");
-		Assert.True(Alpha() < 0.3f);
+		App.Run("frames 15");
+		Assert.True(Alpha() > 0.98f);
+		App.Run("frames 20");
+		Assert.True(Alpha() < 0.01f);
 		Assert.Contains("\"Nothing ", App.Screen);
 	}
 
-	// Job 21: lines kept relative to their start, circles as closed rings of segments, drawn
+	// Job 21: lines and circles kept relative to their start and centre, circles as closed rings, drawn
 	// after the camera renders, destroyed one by one or all at once.
 	[Fact]
 	public void DrawLinesKeepAndDrawLinesAndCircles()
@@ -269,8 +276,8 @@ public class ComponentTests
 			line.Destroy();
 			Assert.Equal(new object[] { circle }, list.Cast<object>());
 		}
-		Check(fwDrawLine.NewLine(new Vector3(1, 2, 3), new Vector3(4, 6, 3), Color.red), fwDrawLine.NewCircle(Vector3.zero, 2, 8, Color.green), fwDrawLine.mLineList);
-		Check(cDrawLine.NewLine(new Vector3(1, 2, 3), new Vector3(4, 6, 3), Color.red), cDrawLine.NewCircle(Vector3.zero, 2, 8, Color.green), cDrawLine.mLineList);
+		Check(fwDrawLine.NewLine(new Vector3(1, 2, 3), new Vector3(4, 6, 3), Color.red), fwDrawLine.NewCircle(new Vector3(10, 0, 5), 2, 8, Color.green), fwDrawLine.mLineList);
+		Check(cDrawLine.NewLine(new Vector3(1, 2, 3), new Vector3(4, 6, 3), Color.red), cDrawLine.NewCircle(new Vector3(10, 0, 5), 2, 8, Color.green), cDrawLine.mLineList);
 		Assert.True(fwDrawLine.lineMaterial && cDrawLine.lineMaterial);
 		fwDrawLine.DestroyAll();
 		cDrawLine.DestroyAll();

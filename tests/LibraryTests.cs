@@ -83,8 +83,8 @@ public class LibraryTests
 	}
 
 	// Job 24: each eviction call drops unlocked entries (their textures back to the pool); locked
-	// ones stay. The table runs from the oldest read to the latest; RemoveMostUsed takes its front
-	// and RemoveLeastUsed its end, as the code has them.
+	// ones stay. The table runs from the oldest read to the latest; RemoveLeastUsed takes from its
+	// front and RemoveMostUsed its end.
 	[Fact]
 	public void TextureCacheEvictsUnlockedEntriesOnly()
 	{
@@ -95,24 +95,22 @@ public class LibraryTests
 		ElemForLists a = cTextureCacheMemory.GetElem("a", 0);
 		Texture2D texA = a.mTex;
 		Assert.Null(cTextureCacheMemory.AddTexture("a", new Texture2D(1, 1), false, 1));
-		cTextureCacheMemory.RemoveMostUsed();
+		Assert.True(cTextureCacheMemory.Contains("a") && !cTextureCacheMemory.Contains("g"));
+		cTextureCacheMemory.RemoveLeastUsed();
 		Assert.Equal(ElemForLists.eState.Deleted, a.GetState());
 		Assert.Same(texA, cTexturePool.getTexture());
 		cTextureCacheMemory.RemoveMostUsed();
-		Assert.Equal("bcdef", keys());
-		cTextureCacheMemory.GetTexture("b", 1);
+		Assert.Equal("bcde", keys());
 		cTextureCacheMemory.GetTexture("c", 1);
 		cTextureCacheMemory.RemoveLeastUsed(3);
-		Assert.Equal("bde", keys());
+		Assert.Equal("bce", keys());
 		App.Run("wait 2");
-		cTextureCacheMemory.GetTexture("d", 5);
+		cTextureCacheMemory.GetTexture("e", 5);
 		cTextureCacheMemory.RemoveUnusedSinceTime(1);
-		Assert.Equal("bd", keys());
+		Assert.Equal("be", keys());
 		cTextureCacheMemory.AddTexture("g", new Texture2D(1, 1), false, 4);
 		cTextureCacheMemory.RemoveUnusedOnThisFrame(5);
-		Assert.Equal("bd", keys());
-		cTextureCacheMemory.RemoveLeastUsed();
-		Assert.Equal("b", keys());
+		Assert.Equal("be", keys());
 		cTextureCacheMemory.AddTexture("c", new Texture2D(1, 1), false, 5);
 		cTextureCacheMemory.ClearAllUnloked();
 		Assert.Equal("b", keys());
@@ -124,9 +122,10 @@ public class LibraryTests
 		fwTextureCacheMemory.AddTexture("k", first);
 		fwTextureCacheMemory.AddTexture("k", second);
 		Assert.Same(first, fwTextureCacheMemory.GetTexture("k"));
+		Assert.True(fwTextureCacheMemory.Contains("k"));
 		Assert.Equal("k", second.name);
 		fwTextureCacheMemory.ClearAll();
-		Assert.Null(fwTextureCacheMemory.GetTexture("k"));
+		Assert.False(fwTextureCacheMemory.Contains("k"));
 	}
 
 	// Job 25: a textured quad built, its UVs set to a part of its texture and reset, then fitted to

@@ -182,10 +182,13 @@ namespace UnityEngine
 		public bool loop;
 		public float time;
 		public bool playOnAwake = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; time = 0; }
-		public void Pause() { isPlaying = false; }
+		bool mPlaying;
+		float mPlayTime;
+		// A clip that does not loop has ended once its length has passed since Play.
+		public bool isPlaying { get { return mPlaying && (loop || clip == null || Time.time - mPlayTime < clip.length); } }
+		public void Play() { mPlaying = true; mPlayTime = Time.time; }
+		public void Stop() { mPlaying = false; time = 0; }
+		public void Pause() { mPlaying = false; }
 	}
 
 	// Loads what lies in the Resources folder beside the program, by path without extension.
