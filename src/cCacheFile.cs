@@ -77,9 +77,9 @@ public class cCacheFile
 				if (item != null)
 				{
 					mItemList.Add(item.Name,item);
+					mTotalUsedSize += item.Size;
 				}
 				mLoadedCount ++;
-				mTotalUsedSize += item.Size;
 			}
 			// The loop runs only once; the break ends it after a single pass.
 			break;
@@ -101,7 +101,15 @@ public class cCacheFile
 			readerSettings.XmlResolver = null;
 			XmlReader xmlReader = XmlReader.Create(textReader,readerSettings);
 			XmlSerializer deserializer = new XmlSerializer(typeof(cCacheFileItem));
-			cCacheFileItem item = (cCacheFileItem)deserializer.Deserialize(xmlReader);
+			cCacheFileItem item = null;
+			try
+			{
+				item = (cCacheFileItem)deserializer.Deserialize(xmlReader);
+			}
+			catch (InvalidOperationException)
+			{
+				// A partly written or damaged index is passed over.
+			}
 			xmlReader.Close();
 			textReader.Close();
 			return item;
@@ -132,15 +140,16 @@ public class cCacheFile
 		if (!mHaveBeenInitialized)
 			return;
 
-		// Names are built from the current time down to milliseconds, so two items saved within
-		// the same millisecond would get the same file name.
+		// Names are built from the current time down to milliseconds, and the count of items
+		// saved, so two items saved within the same millisecond get different file names.
 		string fname = DateTime.Now.Year + "_"
 			+ DateTime.Now.Month + "_"
 				+ DateTime.Now.Day + "__"
 				+ DateTime.Now.Hour + "_"
 				+ DateTime.Now.Minute + "_"
 				+ DateTime.Now.Second + "_"
-				+ DateTime.Now.Millisecond;
+				+ DateTime.Now.Millisecond + "_"
+				+ mLoadedCount;
 
 		if (mItemList.Contains(name))
 		{
@@ -207,7 +216,7 @@ public class cCacheFile
 		if (mItemList.Contains(filename))
 		{
 			cCacheFileItem item = (cCacheFileItem)mItemList[filename];
-			FileStream fileStream = File.OpenRead(mCachePath + item.FileName + ".cache");
+			FileStream fileStream = File.Exists(mCachePath + item.FileName + ".cache") ? File.OpenRead(mCachePath + item.FileName + ".cache") : null;
 			if (fileStream != null)
 			{
 				bt = new byte[fileStream.Length];

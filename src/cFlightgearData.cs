@@ -60,8 +60,8 @@ public class cFlightgearData
     }
 
     /// <summary>
-    /// A response without "fg_server" is treated as a wrong page even when the HTTP request
-    /// succeeded, and no message box is shown.
+    /// A response without "fg_server", or one that cannot be read, is treated as a wrong page even
+    /// when the HTTP request succeeded, and no message box is shown.
     /// </summary>
     public static void CallbackLoadXML(fwWebLoader.eError error, string url, UnityEngine.Object param, WWW www)
     {
@@ -81,9 +81,17 @@ public class cFlightgearData
         else
         {
             Debug.LogWarning("CheckXML in "+mElapsedTimeChecking+" seconds");
-            mXmlDesc = DeSerializeXmlDesc(www.text);
-            mLoadState_Xml = eDataLoadState.Loaded;
-            cEvents.OnNewFlightgearData(mXmlDesc);
+            try
+            {
+                mXmlDesc = DeSerializeXmlDesc(www.text);
+                mLoadState_Xml = eDataLoadState.Loaded;
+                cEvents.OnNewFlightgearData(mXmlDesc);
+            }
+            catch (InvalidOperationException)
+            {
+                mXmlDesc = null;
+                mLoadState_Xml = eDataLoadState.Error;
+            }
         }
 
 

@@ -102,7 +102,8 @@ public class cInputTouch {
 	}
 	public static void GestionTouch_Editor(){
 		mButtonJustClic = false;
-		if( Input.GetMouseButtonUp(0) && !mMouseDraging ){
+		// A click is a release within 20 pixels of its press, as on phones.
+		if( Input.GetMouseButtonUp(0) && Vector2.Distance(mMousePosition, mStartMouseDrag )<20f ){
 			mButtonJustClic = true;
 		}
 		float axis = Input.GetAxis("Mouse ScrollWheel");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -128,10 +129,9 @@ public class cMainLogic
 		// longitude.
 		if(mMasterPlane!=null && mCenterOnMasterPlane && !Input.GetMouseButton(0))
 		{
-			// float.Parse uses the current culture. lat and lng must be text that culture can
-			// read, or this throws every frame.
-			mDesiredUserLat	= float.Parse(mMasterPlane.mPlaneDesc.lat);
-			mDesiredUserLng = float.Parse(mMasterPlane.mPlaneDesc.lng);
+			// The feed writes lat and lng with a dot, whatever the device's culture.
+			mDesiredUserLat	= float.Parse(mMasterPlane.mPlaneDesc.lat, CultureInfo.InvariantCulture);
+			mDesiredUserLng = float.Parse(mMasterPlane.mPlaneDesc.lng, CultureInfo.InvariantCulture);
 			mCam.transform.localPosition =  Vector3.zero;
 		}
         float fac = 0.0005f;
@@ -335,8 +335,8 @@ public static void SetUserPositionOnAirport(string airport, bool resetAltitude)
 			if(parts.Length==3)
 			{
 				// Dictionary.Add throws on a repeated code, so each airport code may appear only
-				// once in the file. The coordinates are parsed with the current culture.
-				mAirportList.Add(parts[0],new cAirport(parts[0], double.Parse(parts[2]), double.Parse(parts[1])));
+				// once in the file. The coordinates are written with a dot.
+				mAirportList.Add(parts[0],new cAirport(parts[0], double.Parse(parts[2], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture)));
 			}
 		}
 		Debug.Log ("BuildAirportList found "+mAirportList.Count+" airports");

@@ -358,6 +358,7 @@ public class cMapsLogic
 			cCacheFileItem item = (cCacheFileItem)entry.Value;
 			Texture2D newTex = new Texture2D(cSettings.TEXMAP_WIDTH,cSettings.TEXMAP_WIDTH,cSettings.TextureFormat,false);
 			newTex.wrapMode = TextureWrapMode.Clamp;
+			bool added = false;
 			byte[] bt;
 			if (cCacheFile.GetItem(item.Name,out bt))
 			{
@@ -368,12 +369,15 @@ public class cMapsLogic
 					bool r = newTex.LoadImage(bt);
 					if (r)
 					{
-						cTextureCacheMemory.AddTexture(item.Name,newTex,false,GetFrameCounter());
+						added = cTextureCacheMemory.AddTexture(item.Name,newTex,false,GetFrameCounter()) != null;
 						addedCounter++;
 					}
 				}
 			}
 			loadedCounter ++;
+			// A texture left out of the memory cache is released.
+			if (!added)
+				Object.Destroy(newTex);
 		}
 		Debug.Log("LoadAllTextureCacheFilesInCacheMemory : " + addedCounter + " Textures loaded sur " + l.Count + " file en cache");
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One aircraft on the map: icon with child selection ring, status marker and heading line, plus
@@ -138,8 +139,8 @@ public class cPlane
 						float	lat1 = (float) mCurrentLat;
 						float	lng1 = (float) mCurrentLng;
 
-						float	lat2 = float.Parse(mPlaneDesc.lat);
-						float	lng2 = float.Parse(mPlaneDesc.lng);
+						float	lat2 = float.Parse(mPlaneDesc.lat, CultureInfo.InvariantCulture);
+						float	lng2 = float.Parse(mPlaneDesc.lng, CultureInfo.InvariantCulture);
 						
 						float	dist = calcDist(lat1, lng1, lat2, lng2);
 						
@@ -179,8 +180,8 @@ public class cPlane
 				/// </summary>
 				public	void	SavePreviousPosition()
 				{
-						mPreviousLat = double.Parse(mPlaneDesc.lat);
-						mPreviousLng = double.Parse(mPlaneDesc.lng);
+						mPreviousLat = double.Parse(mPlaneDesc.lat, CultureInfo.InvariantCulture);
+						mPreviousLng = double.Parse(mPlaneDesc.lng, CultureInfo.InvariantCulture);
 						
 						mTimeAtPreviousCoord = mTimeAtComputeCoord;
 				}
@@ -198,8 +199,8 @@ public class cPlane
 								float	previousLat = (float) mPreviousLat;
 								float	previousLng = (float) mPreviousLng;
 								
-								float	lat = float.Parse(mPlaneDesc.lat);
-								float	lng = float.Parse(mPlaneDesc.lng);
+								float	lat = float.Parse(mPlaneDesc.lat, CultureInfo.InvariantCulture);
+								float	lng = float.Parse(mPlaneDesc.lng, CultureInfo.InvariantCulture);
 		
 								float	dist = calcDist(previousLat, previousLng, lat, lng);
 								
@@ -245,8 +246,8 @@ public class cPlane
 		{
 				if(direct)
 				{
-					mCurrentLat = double.Parse(mPlaneDesc.lat);
-					mCurrentLng = double.Parse(mPlaneDesc.lng);
+					mCurrentLat = double.Parse(mPlaneDesc.lat, CultureInfo.InvariantCulture);
+					mCurrentLng = double.Parse(mPlaneDesc.lng, CultureInfo.InvariantCulture);
 				}	
 		}
 		
@@ -261,7 +262,7 @@ public class cPlane
 				}
 				
 				// The 90-degree offset aligns the icon texture's forward axis with a feed heading.
-				float	h = float.Parse(mPlaneDesc.heading) + 90;
+				float	h = float.Parse(mPlaneDesc.heading, CultureInfo.InvariantCulture) + 90;
 				
 				mDesiredRot = Quaternion.EulerAngles(0, h * Mathf.Deg2Rad, 0);
 				
@@ -402,7 +403,7 @@ public class cPlane
 
 				GUI.color = Color.cyan;
 	
-				float	alt = float.Parse(mPlaneDesc.alt);
+				float	alt = float.Parse(mPlaneDesc.alt, CultureInfo.InvariantCulture);
 		
 				if(Settings.UseMeterInsteadFoot)
 				{
@@ -431,7 +432,7 @@ public class cPlane
 
 				GUI.color = Color.yellow;
 
-				GUI.Label(new Rect(x, y, 200, 20), ((int) float.Parse(mPlaneDesc.heading)) + "°");
+				GUI.Label(new Rect(x, y, 200, 20), ((int) float.Parse(mPlaneDesc.heading, CultureInfo.InvariantCulture)) + "°");
 				y += 15;
 
 				GUI.color = Color.white;

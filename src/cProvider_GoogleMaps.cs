@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -45,11 +46,15 @@ public class cProvider_GoogleMaps : cProvider
             SetProvider(eProvider.GoogleMapsKey);
         }
 
+        //Saved settings win over the defaults; they are only written when no file exists
+        if (Init())
+        {
+            return;
+        }
+
         //Default settings
         if (useKey)
         {
-            // Init is not called here, so these defaults overwrite any saved settings file,
-            // including a stored key.
             BuildDefaultSettings(string.Empty, TemplateUrlKey);
         }
         else
@@ -78,8 +83,8 @@ public class cProvider_GoogleMaps : cProvider
         string vURL = mSettings.TemplateUrl;
 
         //Add info
-        vURL = vURL.Replace("#LAT", string.Empty + lat);
-        vURL = vURL.Replace("#LNG", string.Empty + lng);
+        vURL = vURL.Replace("#LAT", lat.ToString(CultureInfo.InvariantCulture));
+        vURL = vURL.Replace("#LNG", lng.ToString(CultureInfo.InvariantCulture));
         vURL = vURL.Replace("#ZOOM", string.Empty + zoom);
         // #WIDTH and #HEIGHT both take size, so images are square; e.g. size 512 turns
         // "#WIDTHx#HEIGHT" into "512x512".

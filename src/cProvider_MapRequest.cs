@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -70,10 +71,9 @@ public class cProvider_MapRequest : cProvider
         string vURL = mSettings.TemplateUrl;
 
         //Add info
-        vURL = vURL.Replace("#LAT", string.Empty + lat);
-        // Numbers are turned into text with the current culture, so a locale using a decimal comma
-        // would write 41,5 for 41.5.
-        vURL = vURL.Replace("#LNG", string.Empty + lng);
+        vURL = vURL.Replace("#LAT", lat.ToString(CultureInfo.InvariantCulture));
+        // Numbers are written with a dot whatever the culture, as 41.5.
+        vURL = vURL.Replace("#LNG", lng.ToString(CultureInfo.InvariantCulture));
         vURL = vURL.Replace("#ZOOM", string.Empty + zoom);
         vURL = vURL.Replace("#WIDTH", string.Empty + size);
         // Square image: size 256 gives "size=256,256".

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -61,9 +62,9 @@ public class cProvider_Nokia : cProvider
         string vURL = mSettings.TemplateUrl;
 
         //Add info
-        vURL = vURL.Replace("#LAT", string.Empty + lat);
+        vURL = vURL.Replace("#LAT", lat.ToString(CultureInfo.InvariantCulture));
         // Values are put in as they are, with no range check on latitude, longitude or zoom.
-        vURL = vURL.Replace("#LNG", string.Empty + lng);
+        vURL = vURL.Replace("#LNG", lng.ToString(CultureInfo.InvariantCulture));
         vURL = vURL.Replace("#ZOOM", string.Empty + zoom);
         vURL = vURL.Replace("#WIDTH", string.Empty + size);
         // w and h both take size, so images are always square.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -61,10 +62,9 @@ public class cProvider_ViaMichelin : cProvider
         string vURL = mSettings.TemplateUrl;
 
         //Add info
-        vURL = vURL.Replace("#LAT", string.Empty + lat);
-        // The current culture decides number formatting here, which can change the decimal
-        // separator.
-        vURL = vURL.Replace("#LNG", string.Empty + lng);
+        vURL = vURL.Replace("#LAT", lat.ToString(CultureInfo.InvariantCulture));
+        // The decimal separator is a dot whatever the culture.
+        vURL = vURL.Replace("#LNG", lng.ToString(CultureInfo.InvariantCulture));
         vURL = vURL.Replace("#ZOOM", string.Empty + zoom);
         vURL = vURL.Replace("#WIDTH", string.Empty + size);
         // Width and height are both size, e.g. 640 gives "640x640".

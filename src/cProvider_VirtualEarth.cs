@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -62,8 +63,8 @@ public class cProvider_VirtualEarth : cProvider
         string vURL = mSettings.TemplateUrl;
 
         //Add info
-        vURL = vURL.Replace("#LAT", string.Empty + lat);
-        vURL = vURL.Replace("#LNG", string.Empty + lng);
+        vURL = vURL.Replace("#LAT", lat.ToString(CultureInfo.InvariantCulture));
+        vURL = vURL.Replace("#LNG", lng.ToString(CultureInfo.InvariantCulture));
         // Zoom goes into the path, e.g. lat 10, lng 20, zoom 5 gives "Aerial/10,20/5".
         vURL = vURL.Replace("#ZOOM", string.Empty + zoom);
         vURL = vURL.Replace("#WIDTH", string.Empty + size);

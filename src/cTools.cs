@@ -154,8 +154,8 @@ public class cTools
 		
 		// make sure mapping when changing the mesh mapping parameters 
 		Vector2 topleft = new Vector2( 1.0f , 1.0f );
-		// Without a texture, the counters run from 1 down to 0, so 1 - counter maps the plane onto
-		// the full 0 to 1 range.
+		// Without a texture, the counters run from 1 down to 0, so mirroring them maps the plane
+		// onto the full 0 to 1 range.
 		Vector2 bottomright = new Vector2( 0.0f , 0.0f );
 		if ( tex != null )
 		{
@@ -184,9 +184,9 @@ public class cTools
 		    {
 				// Vertices
 				vertices[ index ] 	= buildUp == eBuildUp.Horizontal ? new Vector3(vertX, 0f, vertY ) : new Vector3(vertX, vertY, 0f);
-				// Both axes are mirrored as 1 - counter; setUVPlane writes its counters without
+				// Both axes are mirrored within the rectangle; setUVPlane writes its counters without
 				// this mirroring.
-				uvs[ index ] 	= new Vector3( 1.0f - uvcounterX  , 1.0f - uvcounterY );
+				uvs[ index ] 	= new Vector3( topleft.x + bottomright.x - uvcounterX  , topleft.y + bottomright.y - uvcounterY );
 				normals[ index ] 	= normal;
 				tangents[ index ] 	= tangent;
 				index++;
@@ -340,11 +340,11 @@ public class cTools
 		Vector2 bottomright = new Vector2( ( uvRect.x + uvRect.width ) / tex.width , ( uvRect.y + uvRect.height ) / tex.height );
 
 		// Needs a 4-vertex plane, since Mesh.uv2 must hold one entry per vertex. The order is
-		// topleft, (right, top), bottomright, (left, bottom).
+		// the column order of the vertices: topleft, (left, bottom), (right, top), bottomright.
 		uvs[0] = new Vector2( topleft.x , topleft.y );
-		uvs[1] = new Vector2( bottomright.x , topleft.y );
-		uvs[2] = new Vector2( bottomright.x , bottomright.y );
-		uvs[3] = new Vector2( topleft.x , bottomright.y );
+		uvs[1] = new Vector2( topleft.x , bottomright.y );
+		uvs[2] = new Vector2( bottomright.x , topleft.y );
+		uvs[3] = new Vector2( bottomright.x , bottomright.y );
 
 		meshFilter.mesh.uv2 = uvs;
 	}
@@ -621,8 +621,8 @@ public class cTools
 	}
 	
 	/// <summary>
-	/// Bakes both meshes into world space through their localToWorldMatrix and replaces go1's
-	/// shared mesh with the result. go2 is left unchanged.
+	/// Bakes go2's mesh into go1's local space and replaces go1's shared mesh with the result.
+	/// go2 is left unchanged.
 	/// </summary>
 	static public void AppendMesh( GameObject go1 , GameObject go2 )
 	{
@@ -634,10 +634,10 @@ public class cTools
 		
 		
 		combine[0].mesh 				= meshFilter1.mesh;
-		combine[0].transform 			= go1.transform.localToWorldMatrix;
+		combine[0].transform 			= Matrix4x4.identity;
 		
 		combine[1].mesh 				= meshFilter2.mesh;
-		combine[1].transform 			= go2.transform.localToWorldMatrix;
+		combine[1].transform 			= go1.transform.worldToLocalMatrix * go2.transform.localToWorldMatrix;
 		
 		mesh.CombineMeshes(combine);
 		

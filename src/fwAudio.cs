@@ -132,7 +132,8 @@ public class fwAudio : MonoBehaviour
 		
 	/// <summary>
 	/// Reuses the fade-in ramp: mFadeVal is seeded so the ramp starts at the current volume, e.g.
-	/// volume 0.5 and length 2 gives mFadeVal 1.
+	/// volume 0.5, target 1 and length 2 give mFadeVal 1. A target under the current volume is
+	/// taken at once, since the ramp only rises.
 	/// </summary>
 	public static void FadeTo(string name, float vol, float length)
 	{
@@ -144,7 +145,7 @@ public class fwAudio : MonoBehaviour
 			
 			snd.mState = SoundState_FADEIN;
 			snd.mFadeInLength = length;
-			snd.mFadeVal = audio.volume * length;
+			snd.mFadeVal = audio.volume < vol ? audio.volume / vol * length : length;
 			snd.mVolume = vol;
 		}
 	}
@@ -547,6 +548,7 @@ public class fwAudio : MonoBehaviour
 		AudioSource audio = go.GetComponent<AudioSource>();
 		audio.clip = clip;
 		audio.volume = volume;
+		audio.rolloffFactor = rolloff;
 		
 		audio.Play();
 	}

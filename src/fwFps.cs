@@ -43,11 +43,11 @@ public class fwFps : MonoBehaviour
 	
 	#region init
 	/// <summary>
-	/// Resets the timer and the displayed value.
+	/// Resets the frame count, the timer and the displayed value.
 	/// </summary>
 	public static void Init()
 	{
-		mNbFrames++;
+		mNbFrames = 0;
 		mElapsedTime = 0.0f;
 		mFps = 0.0f;
 	}

@@ -29,7 +29,7 @@ public class fwLang{
         checkLang();
 
         // The language starts as FR, so a file without a [FR] section leaves mLangue unset and
-        // getString then has no table to read.
+        // getString answers "Error" until setLang names a section.
         setLang("FR");
     }
 	
@@ -87,13 +87,13 @@ public class fwLang{
 	// retourne la String demandee dans la langue choisie
 	public static string getString( string sentenceID){
 		
-		if( LangSections == null ){
+		if( LangSections == null || mLangue == null ){
 			return "Error";
 		}
 		
 		string ret;
 		
-		// mLangue must name a loaded section; before setLang succeeds this lookup gives null.
+		// mLangue names a loaded section, since setLang sets only those.
 		Hashtable hash = LangSections[mLangue] as Hashtable;
 		
 		if( !hash.ContainsKey( sentenceID ) ){			

@@ -36,11 +36,10 @@ public class fwToolsMesh {
 		Mesh mesh = new Mesh();
 		CombineInstance[] combine = new CombineInstance[2];		
 		combine[0].mesh = mf1.mesh;
-		// Each part is placed by its world matrix, so the merged vertices sit in world space even
-		// though the result goes back on go1, which shifts them again if go1 is not at the origin.
-		combine[0].transform = go1.transform.localToWorldMatrix;		
+		// go2's part is placed in go1's local space, since the result goes back on go1.
+		combine[0].transform = Matrix4x4.identity;		
 		combine[1].mesh = mf2.mesh;
-		combine[1].transform = go2.transform.localToWorldMatrix;		
+		combine[1].transform = go1.transform.worldToLocalMatrix * go2.transform.localToWorldMatrix;		
 		// true merges everything into one submesh, so go2's separate materials are lost.
 		mesh.CombineMeshes(combine, true);
 		// go2 is left untouched; hide or pool it yourself to avoid drawing it twice.

@@ -103,7 +103,7 @@ public class objReaderCSharpV4 : MonoBehaviour
       initArrayLists();
       if (_myMesh!=null)
       {
-         _myMesh.Clear();
+         Destroy(_myMesh);
       }
       _myMesh = new Mesh();
       _myMesh.name = _meshName;
@@ -141,6 +141,7 @@ public class objReaderCSharpV4 : MonoBehaviour
       temp.mesh = _myMesh;
       if(!(MeshRenderer)obj_gameobject.GetComponent("MeshRenderer") ) {
          obj_gameobject.AddComponent("MeshRenderer");
+         obj_gameobject.renderer.material = _myMaterial;
       }
       if(_uvArrayList.Count > 0 && _textureLink != string.Empty) {
       WWW wwwtx = new WWW(_textureLink);
@@ -175,8 +176,8 @@ public class objReaderCSharpV4 : MonoBehaviour
 		
 		ArrayList finalPlaces = new ArrayList();
 		
-		// Merges corners that share the same vertex and UV indices into one output vertex; the
-		// normal index is not compared. This is O(n²) in the number of triangle corners.
+		// Merges corners that share the same vertex, UV and normal indices into one output vertex.
+		// This is O(n²) in the number of triangle corners.
 		for(int i=0; i < _facesVertNormUV.Count; i++)
 		{
 			if(_facesVertNormUV[i] != null)
@@ -190,7 +191,7 @@ public class objReaderCSharpV4 : MonoBehaviour
 						Vector3 value1 = (Vector3)_facesVertNormUV[i];
 						Vector3 value2 = (Vector3)_facesVertNormUV[j];
 						
-						if(value1.x == value2.x && value1.y == value2.y)
+						if(value1.x == value2.x && value1.y == value2.y && value1.z == value2.z)
 						{
 							index._places.Add(j);
 							// Merged corners are nulled so that later passes skip them; their

@@ -54,10 +54,10 @@ public class ComponentTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// Fan triangulation of a pentagon; corners merged by vertex and UV index, not by normal;
+	// Fan triangulation of a pentagon; corners merged by vertex, UV and normal index;
 	// CRLF lines, runs of spaces and comments; UVs, file normals and the texture link.
 	[Fact]
-	public void ObjReaderFansPolygonsAndMergesCornersByVertexAndUv()
+	public void ObjReaderFansPolygonsAndMergesCornersByVertexUvAndNormal()
 	{
 		App.Start();
 		App.Run("add objReaderCSharpV4");
@@ -68,10 +68,10 @@ public class ComponentTests
 		reader._textureLink = "file://" + Path.Combine(AppContext.BaseDirectory, "Resources/Textures/white.png");
 		reader.StartCoroutine(reader.SomeFunction("GameObject"));
 		Mesh mesh = LoadedMesh();
-		Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 0, 3, 4, 0, 2, 5 }, mesh.triangles);
-		Assert.True(mesh.vertices[3] == new Vector3(0.5f, 2, 0) && mesh.vertices[5] == new Vector3(0, 1, 0));
-		Assert.Equal(new Vector2(1, 0), mesh.uv[5]);
-		Assert.True(mesh.normals[2] == new Vector3(0, 0, 1));
+		Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 0, 3, 4, 5, 6, 7 }, mesh.triangles);
+		Assert.True(mesh.vertices[3] == new Vector3(0.5f, 2, 0) && mesh.vertices[7] == new Vector3(0, 1, 0));
+		Assert.Equal(new Vector2(1, 0), mesh.uv[7]);
+		Assert.True(mesh.normals[2] == new Vector3(0, 0, 1) && mesh.normals[5] == new Vector3(0, 0, -1));
 		Assert.True(App.Until(() => GameObject.Find("GameObject").renderer.material.mainTexture != null));
 		Assert.Equal(8, GameObject.Find("GameObject").renderer.material.mainTexture.width);
 		Assert.Empty(Engine.Exceptions);
@@ -83,7 +83,7 @@ public class ComponentTests
 	{
 		App.Start();
 		App.Run("add fwFps", "add fwGarbageCollector", "frames 40");
-		Assert.Matches(@"Label \[20,200,100,20\] ""FPS = 3[01][.\d]*"" RGBA\(0\.000, 1\.000, 0\.000", App.Screen);
+		Assert.Matches(@"Label \[20,200,100,20\] ""FPS = (29\.9|30)[.\d]*"" RGBA\(0\.000, 1\.000, 0\.000", App.Screen);
 		Assert.Matches(@"Label \[200,25,400,20\] ""System.GC.GetTotalMemory = [1-9]\d+""", App.Screen);
 	}
 
@@ -130,18 +130,18 @@ public class ComponentTests
 		App.Run("wait 1.2");
 		Assert.Equal(1, source.volume);
 		fwAudio.SetVolume("engine", 0.5f);
-		fwAudio.FadeTo("engine", 1, 2);
+		fwAudio.FadeTo("engine", 0.8f, 2);
 		App.Run("wait 0.5");
-		Assert.InRange(source.volume, 0.7f, 0.8f);
+		Assert.InRange(source.volume, 0.65f, 0.75f);
 		App.Run("wait 1");
 		fwAudio.SetFadeOut("engine", true, 1);
 		fwAudio.StopSound("engine");
 		App.Run("wait 0.5");
 		Assert.True(source.isPlaying);
-		Assert.InRange(source.volume, 0.4f, 0.6f);
+		Assert.InRange(source.volume, 0.3f, 0.5f);
 		App.Run("wait 0.6");
 		Assert.False(fwAudio.somethingIsPlaying());
-		Assert.Equal(1, source.volume);
+		Assert.Equal(0.8f, source.volume);
 		fwAudio.PlaySound("absent", false);
 		Assert.Null(fwAudio.GetObject("absent"));
 

@@ -62,10 +62,15 @@ public class FeedTests
 	[Fact]
 	public void UnreachableServerAndWrongPageGiveTheErrorState()
 	{
+		// A feed cut short is an error too, and the polls go on.
 		Server server = new Server();
-		File.WriteAllText(server.Feed, "<html>not the feed</html>");
+		File.WriteAllText(server.Feed, "<fg_server><marker");
 		App.Start();
 		cMainLogic.mMapServer = server.Url;
+		Assert.True(App.Until(() => cFlightgearData.mLoadState_Xml == eDataLoadState.Error));
+		server.Write(Marker("Maverick", "37.62"));
+		Assert.True(App.Until(() => cFlightgearData.mLoadState_Xml == eDataLoadState.Loaded));
+		File.WriteAllText(server.Feed, "<html>not the feed</html>");
 		Assert.True(App.Until(() => cFlightgearData.mLoadState_Xml == eDataLoadState.Error));
 		Assert.DoesNotContain("does not respond", App.Screen);
 		App.Run("click 989 35", "frames 1");
@@ -111,6 +116,9 @@ public class FeedTests
 				Assert.True(App.Until(() => server.Requests.Contains("http://m.nokia.me/?c=37.")));
 				App.Run("click 300 335");
 				Assert.True(App.Until(() => server.Requests.Contains("&maptype=satellite&key= HTTP")));
+				// A key saved by the provider is kept when the provider is made again.
+				cStaticMaps.mProviders[1].SetKey("k1");
+				Assert.EndsWith("&key=k1", new cProvider_GoogleMaps(true).BuildURL(37.6, -122.4, 10, 512));
 			});
 	}
 

@@ -141,13 +141,15 @@ public class LibraryTests
 		Assert.Equal(new[] { new Vector3(-1, -2, 0), new Vector3(-1, 2, 0), new Vector3(1, -2, 0), new Vector3(1, 2, 0) }, mesh.vertices);
 		Assert.Equal(new[] { 0, 1, 3, 0, 3, 2 }, mesh.triangles);
 		Assert.All(mesh.normals, n => Assert.Equal(Vector3.forward, n));
-		Assert.Equal(new[] { new Vector2(1, 0.25f), new Vector2(1, 0), new Vector2(0.5f, 0.25f), new Vector2(0.5f, 0) }, mesh.uv);
+		Assert.Equal(new[] { new Vector2(0.5f, 1), new Vector2(0.5f, 0.75f), new Vector2(0, 1), new Vector2(0, 0.75f) }, mesh.uv);
 		cTools.setUVPlane(plane, new Rect(0, 0, 128, 64));
 		Vector2[] part = { new Vector2(0, 0.75f), new Vector2(0, 1), new Vector2(0.5f, 0.75f), new Vector2(0.5f, 1) };
 		Assert.Equal(part, MeshOf(plane).uv);
 		Assert.Equal(part, MeshOf(plane).uv2);
 		cTools.initUVPlane(plane);
 		Assert.Equal(new[] { Vector2.zero, new Vector2(0, 1), new Vector2(1, 0), Vector2.one }, MeshOf(plane).uv);
+		cTools.setUV2Plane(plane, new Rect(128, 0, 128, 64), tex);
+		Assert.Equal(new[] { new Vector2(0.5f, 0.75f), new Vector2(0.5f, 1), new Vector2(1, 0.75f), Vector2.one }, MeshOf(plane).uv2);
 
 		Camera cam = new GameObject("cam").AddComponent<Camera>();
 		cam.transform.position = new Vector3(5, 0, 0);
@@ -208,13 +210,13 @@ public class LibraryTests
 		Near(new Vector3(0, 0, 3), fwTools.SphericalToCartesian(3, Mathf.PI / 2, Mathf.PI / 2));
 	}
 
-	// LogMeshInfo prints the counts; AppendMesh puts both meshes, in world space, on the first.
+	// LogMeshInfo prints the counts; AppendMesh puts both meshes, in the first's space, on the first.
 	[Fact]
-	public void MeshInfoAndAppendMeshInWorldSpace()
+	public void MeshInfoAndAppendMeshInTheFirstObjectsSpace()
 	{
 		StartCaller();
 		Func<float, GameObject> quad = x => cTools.createDynamicPlane("q", new Vector3(x, 0, 0), Vector2.one, new Rect(0, 0, 1, 1), null, new Vector2(0.5f, 0.5f), eBuildUp.Horizontal);
-		GameObject a = quad(0), b = quad(10);
+		GameObject a = quad(5), b = quad(10);
 		StringWriter log = new StringWriter();
 		TextWriter output = Console.Out;
 		Console.SetOut(log);
@@ -227,11 +229,12 @@ public class LibraryTests
 		cTools.AppendMesh(a, b);
 		Assert.Equal(8, MeshOf(a).vertexCount);
 		Assert.Equal(new[] { 0, 1, 3, 0, 3, 2, 4, 5, 7, 4, 7, 6 }, MeshOf(a).triangles);
-		Near(new Vector3(10.5f, 0, 0.5f), MeshOf(a).vertices[7]);
+		Near(new Vector3(5.5f, 0, 0.5f), MeshOf(a).vertices[7]);
 		fwToolsMesh.AppendMesh(b, a);
 		Assert.Equal(12, MeshOf(b).vertexCount);
-		Near(new Vector3(9.5f, 0, -0.5f), MeshOf(b).vertices[0]);
-		Near(new Vector3(10.5f, 0, 0.5f), MeshOf(b).vertices[11]);
+		Near(new Vector3(-0.5f, 0, -0.5f), MeshOf(b).vertices[0]);
+		Near(new Vector3(-5.5f, 0, -0.5f), MeshOf(b).vertices[4]);
+		Near(new Vector3(0.5f, 0, 0.5f), MeshOf(b).vertices[11]);
 		Assert.Equal(11, MeshOf(b).triangles.Max());
 	}
 
@@ -283,7 +286,7 @@ public class LibraryTests
 	}
 
 	// Job 26: tiles cached on disk by an earlier run land in the memory cache at their image size,
-	// up to the startup limit; bytes that are no image are passed over.
+	// up to the startup limit; bytes that are no image, and an index cut short, are passed over.
 	[Fact]
 	public void DiskCachedTilesLoadIntoTheMemoryCache()
 	{
@@ -293,6 +296,7 @@ public class LibraryTests
 		cCacheFile.AddItem("t1", png);
 		Thread.Sleep(5);
 		cCacheFile.AddItem("t2", png);
+		File.WriteAllText(Path.Combine(App.DataPath, "CacheFile", "cut.xml"), "<ItemInfo><Name>");
 		StartCaller(App.DataPath);
 		Assert.True(App.Until(cCacheFile.HaveBeenInitialized));
 		cSettings.MaxTextureToKeepInMemory = 1;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -9,7 +10,7 @@ public class NavigationTests : IDisposable
 {
 	// Every address goes through a local proxy: a dead port, or the server of the test.
 	public NavigationTests() { Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9"); }
-	public void Dispose() { Environment.SetEnvironmentVariable("http_proxy", null); }
+	public void Dispose() { Environment.SetEnvironmentVariable("http_proxy", null); CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
 
 	static string Cam { get { return cMainLogic.mCam.transform.position.ToString(); } }
 	static float Alt { get { return cMainLogic.mAltitude; } }
@@ -95,11 +96,13 @@ public class NavigationTests : IDisposable
 	}
 
 	// Job 7: the target button centres on the master and follows it; off when the master leaves,
-	// and still off when it comes back.
+	// and still off when it comes back. Numbers keep their dot on a device that writes a comma.
 	[Fact]
 	public void TargetButtonFollowsTheMasterUntilItLeaves()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		using Server s = Fly();
+		Assert.Contains("staticmap?center=37.", s.Requests);
 		Assert.Contains("\"bt_target\"", App.Screen);
 		App.Run("click 914 35", "frames 1");
 		Assert.Contains("bt_target_red", App.Screen);

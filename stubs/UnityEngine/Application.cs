@@ -179,6 +179,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public float pitch = 1;
+		public float rolloffFactor = 1;
 		public bool loop;
 		public float time;
 		public bool playOnAwake = true;
