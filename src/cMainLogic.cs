@@ -70,9 +70,8 @@ public class cMainLogic
 
 	public static void Init()
 	{
-        // -1 is the value of SleepTimeout.NeverSleep, which keeps the screen from dimming while
-        // the map is watched.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen from dimming while the map is watched.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         BuildAirportList();
         BuildPlanesList();
 		mFollowedPlaneList = new ArrayList();
@@ -449,10 +448,9 @@ public static void SetUserPositionOnAirport(string airport, bool resetAltitude)
         if (mapProv != string.Empty)
             cMapsLogic.mMapsProvider = (eProvider)(int.Parse(mapProv));
 
-        // mProviders is indexed by the integer value of eProvider, as DrawGUISettings_Provider
-        // also assumes. Index 2 must be the Bing provider and index 1 the Google key provider.
-        cStaticMaps.mProviders[2].SetKey(mKeyForBing);
-        cStaticMaps.mProviders[1].SetKey(mKeyForGoogle);
+        // mProviders is indexed by the integer value of eProvider.
+        cStaticMaps.mProviders[(int)eProvider.VirtualEarth].SetKey(mKeyForBing);
+        cStaticMaps.mProviders[(int)eProvider.GoogleMapsKey].SetKey(mKeyForGoogle);
         Debug.LogWarning("LoadSettings   Airport=" + mAirport);
 	}
     public static void DrawGUI()

@@ -76,9 +76,9 @@ public class cMessageBox
 		public static void	DrawGUI()
 		{
 				int		height = 100;
-				// Centres the stack vertically on a 768-pixel-high layout; with 2 boxes, y = (768
-				// - 220) / 2 = 274.
-				int		y = (768 - (height + 10) * mList.Count) / 2;
+				// Centres the stack vertically on the GUI layout; with 2 boxes, y = (768 - 220) / 2
+				// = 274.
+				int		y = (cGUIRatio.GetHeight() - (height + 10) * mList.Count) / 2;
 				foreach(cMessageBoxItem item in mList)
 				{
 						item.DrawGUI(y);
@@ -170,8 +170,8 @@ public class cMessageBoxItem
 			int		width = 400;
 			int		height = 100;
 			
-			// Centres a 400-pixel box on a 1024-pixel-wide layout: x = (1024 - 400) / 2 = 312.
-			int		x = (1024 - width) / 2;
+			// Centres a 400-pixel box on the GUI layout: x = (1024 - 400) / 2 = 312.
+			int		x = (cGUIRatio.GetWidth() - width) / 2;
 
 			GUI.DrawTexture(new Rect(x, y, width, height), Resources.Load("Textures/white") as Texture2D);
 		

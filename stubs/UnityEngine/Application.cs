@@ -24,6 +24,11 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
