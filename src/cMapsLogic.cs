@@ -83,10 +83,10 @@ public class cMapsLogic
 	public static Vector3 GetScenePosition(double lat,double lng)
 	{
 		Vector3 v = LatLongToWorld(lat,lng);
-		Vector3 EllipseCenter = v - mWorldCamCenter ;
+		Vector3 scenePos = v - mWorldCamCenter ;
 		// Flattened to the ground plane so the result is a map position whatever the altitude.
-		EllipseCenter.y = 0;
-		return EllipseCenter;
+		scenePos.y = 0;
+		return scenePos;
 	}
 
 	public static void Process(bool avoidPlaneBuild)
@@ -193,9 +193,9 @@ public class cMapsLogic
 			// at 1.5 * size it gives 0, so finer detail fades in.
 			if (cSettings.UseRecouvrement && distCenterToCam < size * 1.5f && zoom < cSettings.MaxZoom)
 			{
-				float ecwan = size * 0.5f;
+				float overlapWidth = size * 0.5f;
 
-				float valpha = (distCenterToCam - size) / ecwan;
+				float valpha = (distCenterToCam - size) / overlapWidth;
 				
 				float rayonSubs = size/4;
 				
@@ -315,13 +315,12 @@ public class cMapsLogic
 
 	public static double MeterPerPixel(int zoom, double lat)
 	{
-		// Despite its name, this holds the parallel's radius in meters (R·cos lat); the next line
-		// turns it into a circumference.
-		double Circunference = (float)(RayonTerreEquateur * 1000) * Mathf.Cos((float)lat * Mathf.Deg2Rad);
-		double walkLengthPerTile = 2 * Mathf.PI * Circunference; 
+		// The parallel's radius in meters (R·cos lat); the next line turns it into a circumference.
+		double parallelRadius = (float)(RayonTerreEquateur * 1000) * Mathf.Cos((float)lat * Mathf.Deg2Rad);
+		double circumference = 2 * Mathf.PI * parallelRadius; 
 		// The number of pixels across the whole world at this zoom is 256·2^zoom.
-		ulong totalTilesPerRow = (ulong)(256f * Pow2[zoom]); 
-		double resolution = walkLengthPerTile / totalTilesPerRow;
+		ulong totalPixelsPerRow = (ulong)(256f * Pow2[zoom]); 
+		double resolution = circumference / totalPixelsPerRow;
 		return resolution;
 	}
 

@@ -381,7 +381,7 @@ public class cPlane
 		
 		public	void	DrawGUIViewInfo()
 		{
-				Texture2D	black = Resources.Load("Textures/white") as Texture2D;
+				Texture2D	white = Resources.Load("Textures/white") as Texture2D;
 			
 				Vector3	screenPos = cMainLogic.mAppCam.WorldToScreenPoint(mPlaneVisual.transform.position);
 				
@@ -395,7 +395,7 @@ public class cPlane
 				
 				
 				GUI.color = new Color(0, 0, 0, 0.65f);				
-				GUI.DrawTexture(new Rect(x, y, 200, 50), black);			
+				GUI.DrawTexture(new Rect(x, y, 200, 50), white);			
 				
 				GUI.color = Color.white;
 				GUI.Label(new Rect(x, y, 200, 20), GetPilot() + "  (" + GetModel() + ")");
@@ -440,7 +440,7 @@ public class cPlane
 		
 		public	void	DrawGUIMinimalViewInfo()
 		{
-				Texture2D	black = Resources.Load("Textures/white") as Texture2D;
+				Texture2D	white = Resources.Load("Textures/white") as Texture2D;
 			
 				Vector3	screenPos = cMainLogic.mAppCam.WorldToScreenPoint(mPlaneVisual.transform.position);
 				
@@ -450,7 +450,7 @@ public class cPlane
 				y = cGUIRatio.GetHeight() - screenPos.y + 20;
 				
 				GUI.color = new Color(0, 0, 0, 0.65f);				
-				GUI.DrawTexture(new Rect(x, y, 100, 15), black);			
+				GUI.DrawTexture(new Rect(x, y, 100, 15), white);			
 				
 				GUI.color = Color.white;
 

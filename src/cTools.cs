@@ -100,7 +100,7 @@ public class cTools
 		
 		// Mesh  settings
 		int tileCountX  	= (countSubVertex+1);     //     /|/|
-		int TileCountY  	= (countSubVertex+1);     //   -/-/-/-
+		int tileCountY  	= (countSubVertex+1);     //   -/-/-/-
 		int verticesCountX  = (countSubVertex+2);     //   /|/|/|
 		int verticesCountY  = (countSubVertex+2);     // -/-/-/-
 		// The counts are equal on both axes, so the X counts also serve for Y here and below.
@@ -204,7 +204,7 @@ public class cTools
 		int tris = 0;
 		for (int x = 0; x < tileCountX; x++)
 		{
-			for (int y = 0; y < TileCountY; y++)
+			for (int y = 0; y < tileCountY; y++)
 			{
 				// These are the four corners of tile (x, y) in that layout. Each tile is split
 				// along the diagonal from vs to vsip.

@@ -137,8 +137,8 @@ public class objReaderCSharpV4 : MonoBehaviour
       if(!(MeshFilter)obj_gameobject.GetComponent("MeshFilter")) {
          obj_gameobject.AddComponent("MeshFilter");
       }
-      MeshFilter temp = (MeshFilter)obj_gameobject.GetComponent("MeshFilter");
-      temp.mesh = _myMesh;
+      MeshFilter meshFilter = (MeshFilter)obj_gameobject.GetComponent("MeshFilter");
+      meshFilter.mesh = _myMesh;
       if(!(MeshRenderer)obj_gameobject.GetComponent("MeshRenderer") ) {
          obj_gameobject.AddComponent("MeshRenderer");
          obj_gameobject.renderer.material = _myMaterial;
@@ -149,9 +149,9 @@ public class objReaderCSharpV4 : MonoBehaviour
          _myMaterial.mainTexture = wwwtx.texture;
       }
       
-      MeshRenderer temp2 = (MeshRenderer)obj_gameobject.GetComponent("MeshRenderer");
+      MeshRenderer meshRenderer = (MeshRenderer)obj_gameobject.GetComponent("MeshRenderer");
       if(_uvArrayList.Count > 0 && _textureLink != string.Empty) {
-         temp2.material = _myMaterial;
+         meshRenderer.material = _myMaterial;
          _myMaterial.shader = Shader.Find ("Diffuse");
       }
 
@@ -168,9 +168,9 @@ public class objReaderCSharpV4 : MonoBehaviour
     {
        // Splitting only on newline leaves the carriage return, which ReadLine trims.
        string[] lineSplit = s.Split(new[]  { "\n"[0] });
-        foreach (string line_loopVariable in lineSplit)
+        foreach (string line in lineSplit)
         {
-            ReadLine(line_loopVariable);
+            ReadLine(line);
         }
 		
 		
@@ -213,27 +213,27 @@ public class objReaderCSharpV4 : MonoBehaviour
 		_triangleArray  = new int[_facesVertNormUV.Count];
 		
 		int counter = 0;
-		foreach(PlacesByIndex pBI_initLoop in finalPlaces)
+		foreach(PlacesByIndex placesByIndex in finalPlaces)
 		{
-			foreach(int i_lopV in pBI_initLoop._places)
+			foreach(int place in placesByIndex._places)
 			{
-				_triangleArray[i_lopV] = counter;
+				_triangleArray[place] = counter;
 			}
 			
-			Vector3 temp = (Vector3)_facesVertNormUV[pBI_initLoop._index];
+			Vector3 corner = (Vector3)_facesVertNormUV[placesByIndex._index];
 			// OBJ indices are 1-based, hence the -1; negative (relative) indices are not
 			// supported.
-			_vertexArray[counter] = (Vector3)_vertexArrayList[(int)temp.x - 1];
+			_vertexArray[counter] = (Vector3)_vertexArrayList[(int)corner.x - 1];
 			
 			if(_uvArrayList.Count > 0)
 			{
-				Vector3 temp2 = (Vector3)_uvArrayList[(int)temp.y - 1];
-				_uvArray[counter] = new Vector2(temp2.x, temp2.y);
+				Vector3 uv = (Vector3)_uvArrayList[(int)corner.y - 1];
+				_uvArray[counter] = new Vector2(uv.x, uv.y);
 			}
 			
 			if(_normalArrayList.Count > 0)
 			{
-				_normalArray[counter] = (Vector3)_normalArrayList[(int)temp.z - 1];
+				_normalArray[counter] = (Vector3)_normalArrayList[(int)corner.z - 1];
 			}
 			
 			
@@ -253,9 +253,9 @@ public class objReaderCSharpV4 : MonoBehaviour
       
         string[] splitArray = s.Split( new[] { " "[0] });
 
-        foreach (string split_loopVariable in splitArray)
+        foreach (string split in splitArray)
         {
-            split_loopVariable.Trim();
+            split.Trim();
         }
 		
 		if(splitArray[0] == "v")
