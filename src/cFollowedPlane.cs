@@ -24,6 +24,6 @@ public class cFollowedPlane
     public bool Exist()
     {
         mPlane = cPlaneList.GetPlaneByPilot(mPilot);    
-        return (mPlane == null)?false:true;
+        return mPlane != null;
     }
 }

@@ -57,8 +57,7 @@ public class cGUIRatio
            GUI.DrawTexture(new Rect(0, Screen.height - orig.y , Screen.width, orig.y), whiteTex);
        }
        GUI.color = Color.white;
-       Vector3 logicalOrigin = new Vector3(orig.x, orig.y, 0);
-       GUI.matrix = Matrix4x4.TRS(logicalOrigin, Quaternion.identity, Vector3.one * scale);
+       GUI.matrix = Matrix4x4.TRS(orig, Quaternion.identity, Vector3.one * scale);
        
     }
 }

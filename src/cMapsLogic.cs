@@ -181,7 +181,7 @@ public class cMapsLogic
 			double lng;
 			// The tile center is half a tile past its top-left pixel, so each tile is fetched as a
 			// map centered on that point.
-			TileSystem.PixelXYToLatLong(PixelX + (int)(256/2),PixelY + (int)(256/2),level,out lat,out lng);
+			TileSystem.PixelXYToLatLong(PixelX + 256/2,PixelY + 256/2,level,out lat,out lng);
 
 			cStaticMaps.GetMapSync(mMapsProvider,lat,lng,zoom,obj.renderer.material,GetFrameCounter());
 

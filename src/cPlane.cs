@@ -52,7 +52,7 @@ public class cPlane
 						Texture2D	tex = cMainLogic.GetIconByPlaneName(mPlaneDesc.model);
 
 						mPlaneVisual = cTools.createDynamicPlane("Plane_" + mPlaneDesc.callsign + "_" + mPlaneDesc.model, Vector3.zero, 
-						new Vector2(1, 1) * 0.1f / 1, 
+						new Vector2(1, 1) * 0.1f, 
 						new Rect(0, 0, tex.width, tex.height), tex, new Vector2(0.5f, 0.5f), eBuildUp.Horizontal, Shader.Find("DormeZo/TransparentSelfIllum"));			
 						mPlaneVisual.renderer.material.renderQueue = 1000000;
 						
@@ -63,7 +63,7 @@ public class cPlane
 						tex = Resources.Load("Textures/Circle_pointille", typeof(Texture2D)) as Texture2D;
 
 						mSelectedPlane = cTools.createDynamicPlane("Plane_Selected", Vector3.zero,
-						new Vector2(1, 1) * 0.12f / 1, 
+						new Vector2(1, 1) * 0.12f, 
 						new Rect(0, 0, tex.width, tex.height), tex, new Vector2(0.5f, 0.5f), eBuildUp.Horizontal, Shader.Find("DormeZo/TransparentSelfIllumColor"));	
 						mSelectedPlane.renderer.material.renderQueue = 1000000;
 						mSelectedPlane.renderer.material.SetColor("_Color", Color.white);
@@ -78,7 +78,7 @@ public class cPlane
 						tex = Resources.Load("Textures/Circle", typeof(Texture2D)) as Texture2D;
 
 						mStatePlane = cTools.createDynamicPlane("Plane_State", Vector3.zero, 
-						new Vector2(1, 1) * 0.1f / 1, 
+						new Vector2(1, 1) * 0.1f, 
 						new Rect(0, 0, tex.width, tex.height), tex, new Vector2(0.5f, 0.5f), eBuildUp.Horizontal, Shader.Find("DormeZo/TransparentSelfIllumColor"));	
 						mStatePlane.renderer.material.renderQueue = 1000000;
 						mStatePlane.renderer.material.SetColor("_Color", Color.white);
@@ -168,7 +168,7 @@ public class cPlane
 						
 						// Scales the icon with camera height so it keeps a roughly constant screen
 						// size while zooming.
-						mPlaneVisual.transform.localScale = Vector3.one * cMainLogic.mAppCam.transform.position.y * 1.0f;
+						mPlaneVisual.transform.localScale = Vector3.one * cMainLogic.mAppCam.transform.position.y;
 
 						mStatePlane.transform.Rotate(0, Time.deltaTime * 10, 0);
 						mSelectedPlane.transform.Rotate(0, Time.deltaTime * 10, 0);

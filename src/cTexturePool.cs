@@ -17,8 +17,7 @@ public class cTexturePool
 	
 	static public Texture2D getTexture()
 	{
-		Texture2D	tex = CreateTexture();
-		return tex;
+		return CreateTexture();
 	}
 	
 	

@@ -165,19 +165,19 @@ public class cTools
 		
 		
 		
-		float deltaVerticesX  = ( halfX2 - halfX ) / (float)tileCountX;
-		float deltaVerticesY  = ( halfY2 - halfY ) / (float)tileCountX;
-		float deltaUVX  = (float)( bottomright.x - topleft.x ) / (float)tileCountX;
-		float deltaUVY  = (float)( bottomright.y - topleft.y ) / (float)tileCountX;
+		float deltaVerticesX  = ( halfX2 - halfX ) / tileCountX;
+		float deltaVerticesY  = ( halfY2 - halfY ) / tileCountX;
+		float deltaUVX  = ( bottomright.x - topleft.x ) / tileCountX;
+		float deltaUVY  = ( bottomright.y - topleft.y ) / tileCountX;
 		
 		// Create vertices
 		int index = 0;
-		float vertX  	= (float)halfX;
-		float uvcounterX = (float)topleft.x;
+		float vertX  	= halfX;
+		float uvcounterX = topleft.x;
 		for ( int x = 0; x < verticesCountX ; x++ )
 		{
-			float vertY 	 = (float)halfY;
-			float uvcounterY = (float)topleft.y;
+			float vertY 	 = halfY;
+			float uvcounterY = topleft.y;
 			// Vertices are stored column by column, with index = x * verticesCountX + y. The face
 			// loop depends on this layout.
 			for ( int y = 0; y < verticesCountX ; y++ )
@@ -243,7 +243,7 @@ public class cTools
 		newGo.transform.position	= pos;
 			
 		// Render Settings
-		newGo.renderer.material.mainTexture		= tex as Texture;
+		newGo.renderer.material.mainTexture		= tex;
 		
 		if ( shader == null )
 		{
@@ -296,8 +296,8 @@ public class cTools
 		int tileCountX = (int)Mathf.Sqrt( trisCount );
 		int verticesCountX = tileCountX + 1;
 		
-		float deltaUVX = ( bottomright.x - topleft.x ) / (float)tileCountX;
-		float deltaUVY = ( bottomright.y - topleft.y ) / (float)tileCountX;
+		float deltaUVX = ( bottomright.x - topleft.x ) / tileCountX;
+		float deltaUVY = ( bottomright.y - topleft.y ) / tileCountX;
 		
 		// Create uv
 		float uvcounterX = topleft.x;

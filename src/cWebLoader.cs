@@ -236,9 +236,7 @@ public class cWebLoader : MonoBehaviour
         if (GameObject.Find("Main").GetComponent<cWebLoader>() == null)
             return false;
 
-        bool ret = GameObject.Find("Main").GetComponent<cWebLoader>().local_Load(elem);
-
-        return ret;
+        return GameObject.Find("Main").GetComponent<cWebLoader>().local_Load(elem);
  
     }
 

@@ -214,7 +214,6 @@ public class fwAudio : MonoBehaviour
 		{
 			Snd snd = mSound[name] as Snd;
 			
-			GameObject go = snd.mGo;
 			Destroy(snd.mGo);
 			
 			mSound.Remove(name);
